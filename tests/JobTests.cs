@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -48,7 +49,8 @@ namespace BrasaTra.Tests
                 CrystalReportViewer viewer = Host.Get<CrystalReportViewer>(preview, "crystalReportViewer1");
                 viewer.ShowNthPage(2);
                 string page = viewer.Controls[0].Text;
-                Host.Texts(doc)["Lines"].Text = Host.Texts(doc)["Lines"].Text.Replace("line", "new line");
+                TextObject lines = Host.Texts(doc)["Lines"];
+                lines.Text = lines.Text.Replace("line", "new line");
                 Host.Click(preview, "tsRefresh_Click");
                 Assert.Equal(2, viewer.GetCurrentPageNumber());
                 Assert.Equal(page.Replace("line", "new line"), viewer.Controls[0].Text);
@@ -251,9 +253,10 @@ namespace BrasaTra.Tests
             SRSReport.COMPRF.AP.UserDefinedPrompts.Field1 = "Supplier grade";
             ReportDocument doc = Host.Sample();
             SRSReport.ApplyTranslation12(ref doc);
+            Dictionary<string, TextObject> texts = Host.Texts(doc);
             Assert.Equal(
                 new[] { "Auftragsübersicht", "Supplier grade", "Auftrag", "{Orders.SalesOrder}", "Lieferschein Kundenexemplar", "Stock code", "Menge", "Summe" },
-                new[] { "Title", "apfield1Caption", "OrderLabel", "OrderNumber", "Comment", "notransStockCode", "Quantity", "Total" }.Select(name => Host.Texts(doc)[name].Text));
+                new[] { "Title", "apfield1Caption", "OrderLabel", "OrderNumber", "Comment", "notransStockCode", "Quantity", "Total" }.Select(name => texts[name].Text));
 
             ReportDocument nested = Host.Report("<Section Kind='Detail'><Subreport Name='Outer'><Section Kind='Detail'><Subreport Name='Inner'><Section Kind='Detail'><Text Name='Deep'>Total</Text></Section></Subreport></Section></Subreport></Section>");
             SRSReport.ApplyTranslation12(ref nested);

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using CrystalDecisions.CrystalReports.Engine;
@@ -39,9 +40,10 @@ namespace BrasaTra.Tests
                 + "<Text Name='Page'>PageNumber</Text><Text Name='Blank'>x</Text><Text Name='apfield2Caption'>Order</Text><Text Name='NoTransOrder'>Order</Text></Section>");
             Host.Texts(doc)["Blank"].Text = " \r\n ";
             SRSReport.ApplyTranslation12(ref doc);
+            Dictionary<string, TextObject> texts = Host.Texts(doc);
             Assert.Equal(
                 new[] { "Total [EUR]", "Summe [EUR]", "PageNumber", "", "Auftrag", "Order" },
-                new[] { "Fixed", "Growing", "Page", "Blank", "apfield2Caption", "NoTransOrder" }.Select(name => Host.Texts(doc)[name].Text));
+                new[] { "Fixed", "Growing", "Page", "Blank", "apfield2Caption", "NoTransOrder" }.Select(name => texts[name].Text));
         }
 
         [Fact]
