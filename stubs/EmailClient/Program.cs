@@ -65,11 +65,12 @@ namespace EmailClient
             foreach (string field in new[] { "To", "Cc" })
             {
                 StringBuilder resolved = new StringBuilder();
-                foreach (string entry in request[field].InnerText.Split(';'))
+                foreach (string typed in request[field].InnerText.Split(';'))
                 {
+                    string entry = typed.Trim();
                     string address;
-                    if (entry.Trim().Length > 0)
-                        resolved.Append(addresses.TryGetValue(entry.Trim(), out address) ? address : entry.Trim()).Append(';');
+                    if (entry.Length > 0)
+                        resolved.Append(addresses.TryGetValue(entry, out address) ? address : entry).Append(';');
                 }
                 recipients.AppendChild(reply.CreateElement(field)).InnerText = resolved.ToString();
             }
