@@ -111,17 +111,17 @@ namespace BrasaTra
             {
                 // When the company uses an email client, the light dialog only picks a format and
                 // hands the attachment to the mail client. Otherwise the full dialog collects
-                // recipients, subject and text. Both dialogs are modal, owned by this form, and
-                // get the same document and path.
+                // recipients, subject and text. Both dialogs are modal, owned by this form, get the
+                // same document and path, and are disposed once closed.
                 if (coUsesEmailClient)
                 {
-                    formEmailLight email = new formEmailLight(reportDocument, pathOnClient);
-                    email.ShowDialog(this);
+                    using (formEmailLight email = new formEmailLight(reportDocument, pathOnClient))
+                        email.ShowDialog(this);
                 }
                 else
                 {
-                    formEmail email = new formEmail(reportDocument, pathOnClient);
-                    email.ShowDialog(this);
+                    using (formEmail email = new formEmail(reportDocument, pathOnClient))
+                        email.ShowDialog(this);
                 }
             }
             catch (Exception excp)

@@ -493,7 +493,7 @@ namespace BrasaTra
             }
             catch (Exception)
             {
-                // Unlike formEmailLight, setup failures are rethrown here, so formEmail_Load shows
+                // As in formEmailLight, setup failures are rethrown here, so formEmail_Load shows
                 // them to the user.
                 throw;
             }
@@ -511,6 +511,7 @@ namespace BrasaTra
             string gameFileNameFull = String.Empty;
 
             StringBuilder getResolvedName = null;
+            Process helper = null;
 
             try
             {
@@ -545,15 +546,17 @@ namespace BrasaTra
 
                 // Fire up BELMEVELEmailClient.exe
                 var pi = new ProcessStartInfo(SRSReport.getEmailClientName(), "\"" + gameFileNameFull + "\"");
-                // Process.Start does not wait for the helper. Completion is detected only by
-                // polling for the reply file.
-                Process.Start(pi);
+                // Process.Start does not wait for the helper. Completion is detected by polling
+                // for the reply file, or by the helper having exited.
+                helper = Process.Start(pi);
 
                 // Wait for the BELMEVELEmailClient.exe to respond with the Result
                 bool zeroLengthFileFlag = true;
-                // The loop ends only once the reply file exists and is non-empty, and any
-                // non-empty file counts as the finished reply. It checks every 250 ms on the UI
-                // thread, so this dialog does not repaint while it waits.
+                // The loop ends once the reply file exists and is non-empty, and any non-empty
+                // file counts as the finished reply. It also ends when the helper has exited, so a
+                // helper that wrote no reply makes the Load below throw instead of waiting forever.
+                // It checks every 250 ms on the UI thread, so this dialog does not repaint while
+                // it waits.
                 do
                 {
                     if (System.IO.File.Exists(gameFileName))
@@ -564,7 +567,7 @@ namespace BrasaTra
                     }
                     System.Threading.Thread.Sleep(250);
                 }
-                while (zeroLengthFileFlag);
+                while (zeroLengthFileFlag && !helper.HasExited);
 
                 // Have XML Content, Now Process it                
                 XmlDocument getResolvedXML = new XmlDocument();
@@ -602,6 +605,8 @@ namespace BrasaTra
                 // the helper's reply fails to load. The empty-name checks cover a failure before
                 // the names were assigned.
                 System.IO.Directory.SetCurrentDirectory(currentWorkingDir);
+                if (helper != null)
+                    helper.Dispose();
                 // Delete game files
                 if (!String.IsNullOrEmpty(gameFileName))
                 {

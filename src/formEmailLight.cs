@@ -253,12 +253,14 @@ namespace BrasaTra
                 cboAttachAs.SelectedIndex = 1;
 
                 // SendEmail puts the process back in this directory when it finishes. If anything
-                // above throws, the catch hides it and the field stays null, so SendEmail skips
-                // the restore.
+                // above throws, the field stays null, so SendEmail skips the restore.
                 currentWorkingDir = System.IO.Directory.GetCurrentDirectory();
             }
             catch (Exception)
             {
+                // As in formEmail, setup failures are rethrown, so formEmailLight_Load shows them
+                // to the user.
+                throw;
             }
         }
 

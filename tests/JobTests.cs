@@ -162,6 +162,19 @@ namespace BrasaTra.Tests
                 cc.Text = "Bob Smith";
                 Host.Call(dialog, "txtCC_KeyUp", dialog, new KeyEventArgs(Keys.Enter));
                 Assert.Equal("Bob Smith", cc.Text);
+
+                // A user's own email client that exits without a reply: the wait ends in an error box.
+                string user = Path.Combine(Application.StartupPath, "UserEmailClient.exe");
+                new Microsoft.CSharp.CSharpCodeProvider().CompileAssemblyFromSource(new System.CodeDom.Compiler.CompilerParameters { GenerateExecutable = true, OutputAssembly = user }, "static class Program { static void Main() { } }");
+                try
+                {
+                    Assert.Contains("TEST_ResolveFileName_001.xml", Assert.Single(Host.Boxes(() => Host.Click(dialog, "btnTo_Click"))));
+                    Assert.Equal("Bob Smith", cc.Text);
+                }
+                finally
+                {
+                    File.Delete(user);
+                }
             }
             Assert.Empty(Directory.GetFiles(Host.Temp, "TEST_*.xml"));
             Assert.Equal(directory, Directory.GetCurrentDirectory());
